@@ -78,7 +78,7 @@ namespace UnityEngine {
     internal abstract Vector3 ClosestPoint(Vector3 p);
 
     /// <summary>
-    /// Where a ray meets the shape grown by inflate; false when the ray starts inside it.
+    /// Where a ray meets the shape grown by inflate; false when a ray of a query starts inside it.
     /// </summary>
     internal abstract bool Cast(Vector3 origin, Vector3 direction, float inflate, out float distance, out Vector3 normal);
 
@@ -127,9 +127,19 @@ namespace UnityEngine {
         }
         far = MathF.Min(far, MathF.Max(t1, t2));
       }
+      if (inside && inflate > 0) {
+        // A swept body that is already inside is held at the nearest face.
+        int face = 0;
+        for (int i = 1; i < 3; i++) {
+          face = h[i] - Mathf.Abs(o[i]) < h[face] - Mathf.Abs(o[face]) ? i : face;
+        }
+        n = Vector3.zero;
+        n[face] = MathF.Sign(o[face]);
+        near = 0;
+      }
       distance = near;
       normal = transform.rotation * n;
-      return !inside && near <= far && near >= 0;
+      return inside ? inflate > 0 && Vector3.Dot(n, d) < 0 : near <= far && near >= 0;
     }
 
   }
