@@ -17,6 +17,9 @@ public class JobTests {
     Assert.InRange(helicopter.position.z, 10f, 100f);
     Assert.InRange(helicopter.eulerAngles.x, 1f, 30f);
     Assert.InRange(helicopter.eulerAngles.y, 10f, 180f);
+    Vector3 dust = Game.Find("Dust cloud").transform.position;
+    Assert.InRange((dust - new Vector3(helicopter.position.x, 0, helicopter.position.z)).magnitude, 0f, 5f);
+    Assert.Equal(1f, Game.Find("Rotor wash").transform.position.y, 2);
   }
 
   [Fact]
@@ -37,6 +40,8 @@ public class JobTests {
     // 625 rounds a minute at most; the wait between them ends on a step.
     Assert.InRange(int.Parse(Game.Find("Ammunition").GetComponent<Text>().text), 1189, 1192);
     Assert.True(Game.Count("Brass") > 5);
+    Game.Then("3 0 0 400 100 -");
+    Assert.Equal(0, Game.Count("Brass"));
   }
 
   [Fact]
@@ -116,6 +121,7 @@ public class JobTests {
     Assert.Contains("Rank: -\n", screen);
     Assert.Contains("Message: Exited mission\n", screen);
     Assert.Contains("landed", screen);
+    Assert.InRange((Game.Find("Main Camera").transform.position - Game.Find("Helicopter").transform.position).magnitude, 40f, 50f);
     Vector3 landed = Game.Find("Helicopter").transform.position;
     Game.Then("2 1 1 400 300 -");
     Assert.Equal(landed.z, Game.Find("Helicopter").transform.position.z, 2);
