@@ -44,7 +44,7 @@ namespace UnityEngine {
       } finally {
         building = false;
       }
-      objects.ToList().ForEach(Wake);
+      objects.Where(o => o.transform.parent == null).ToList().ForEach(Wake);
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ namespace UnityEngine {
     /// </summary>
     public static void Step() {
       Time.steps++;
-      objects.ToList().ForEach(Wake);
+      objects.Where(o => o.transform.parent == null).ToList().ForEach(Wake);
       Send(null);
       Send("FixedUpdate");
       Physics.Simulate();
@@ -210,9 +210,7 @@ namespace UnityEngine {
 
   public static class Random {
 
-    static System.Random generator = new System.Random();
-
-    public static void InitState(int seed) { generator = new System.Random(seed); }
+    static readonly System.Random generator = new System.Random();
 
     public static float value { get { return (float)generator.NextDouble(); } }
 

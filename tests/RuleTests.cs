@@ -31,18 +31,12 @@ public class RuleTests {
     Game.Play("0.1 0 0 400 300 -");
     GameState state = Game.Find("GameState").GetComponent<GameState>();
     Text rank = Game.Find("Rank").GetComponent<Text>();
-    state.killedInsurgents = 1;
-    state.Success();
-    Assert.Equal("-", rank.text);
-    state.killedInsurgents = 2;
-    state.Success();
-    Assert.Equal("A", rank.text);
-    state.killedInsurgents = 11;
-    state.Success();
-    Assert.Equal("A+", rank.text);
-    state.unauthorizedKills = 1;
-    state.Success();
-    Assert.Equal("B", rank.text);
+    foreach ((int killed, int unauthorized, string expected) in new[] { (1, 0, "-"), (2, 0, "A"), (11, 0, "A+"), (11, 1, "B") }) {
+      state.killedInsurgents = killed;
+      state.unauthorizedKills = unauthorized;
+      state.Success();
+      Assert.Equal(expected, rank.text);
+    }
   }
 
   [Fact]
