@@ -68,8 +68,13 @@ public static class Program {
     GameObject[] shown = Engine.objects.Where(o => o.activeInHierarchy).ToArray();
     foreach (FakePhysics helicopter in shown.Select(o => o.GetComponent<FakePhysics>()).Where(f => f)) {
       Vector3 p = helicopter.transform.position;
-      screen.AppendFormat(CultureInfo.InvariantCulture, "helicopter at ({0:F1}, {1:F1}, {2:F1}) heading {3:F0} {4}\n", p.x, p.y, p.z,
-        helicopter.transform.eulerAngles.y, helicopter.GetLanded() ? "landed" : "in the air");
+      screen.AppendFormat(CultureInfo.InvariantCulture, "helicopter at ({0:F1}, {1:F1}, {2:F1}) heading {3:F0} {4}, rotors {5}\n", p.x, p.y, p.z,
+        helicopter.transform.eulerAngles.y, helicopter.GetLanded() ? "landed" : "in the air",
+        helicopter.GetComponentsInChildren<BlurringRotor>().All(r => r.blurredRotor.activeSelf) ? "blurred" : "still");
+    }
+    foreach (GameObject dust in shown.Where(o => o.name == "Dust cloud")) {
+      Vector3 p = dust.transform.position;
+      screen.AppendFormat(CultureInfo.InvariantCulture, "dust cloud at ({0:F1}, {1:F1}, {2:F1})\n", p.x, p.y, p.z);
     }
     foreach (Text text in shown.Select(o => o.GetComponent<Text>()).Where(t => t)) {
       screen.AppendFormat("{0}: {1}{2}\n", text.gameObject.name, text.text, text.GetComponent<ColoredIntegerText>() ? " " + text.color : "");
@@ -77,8 +82,8 @@ public static class Program {
     screen.AppendFormat("cursor: {0}\n", Cursor.texture ? Cursor.texture.name : "none");
     foreach (Damagable entity in shown.Select(o => o.GetComponent<Damagable>()).Where(d => d && d.alive && !d.GetComponent<FakePhysics>())) {
       Vector3 p = Camera.main.WorldToScreenPoint(entity.transform.position);
-      screen.AppendFormat(CultureInfo.InvariantCulture, "{0} on screen at ({1:F0}, {2:F0}) armor {3:F0} {4}\n", entity.gameObject.name, p.x, p.y,
-        entity.armor, entity.authorized ? "authorized" : "not authorized");
+      screen.AppendFormat(CultureInfo.InvariantCulture, "{0} on screen at ({1:F0}, {2:F0}) armor {3:F0} lenience {4:F0} {5}\n", entity.gameObject.name,
+        p.x, p.y, entity.armor, entity.lenience, entity.authorized ? "authorized" : "not authorized");
     }
     return screen.ToString();
   }
