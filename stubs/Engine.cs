@@ -119,7 +119,7 @@ namespace UnityEngine {
       if (!methods.TryGetValue(key, out MethodInfo m)) {
         methods[key] = m = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
       }
-      return m == null ? null : m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments.Take(m.GetParameters().Length).ToArray(), null);
+      return m == null ? null : m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
     }
 
   }

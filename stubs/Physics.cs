@@ -209,7 +209,7 @@ namespace UnityEngine {
       ignored[layer1, layer2] = ignored[layer2, layer1] = true;
     }
 
-    static IEnumerable<Collider> Colliders(int layerMask) {
+    static List<Collider> Colliders(int layerMask) {
       return Engine.objects.Where(o => o.activeInHierarchy && (layerMask & (1 << o.layer)) != 0).SelectMany(o => o.components).OfType<Collider>().ToList();
     }
 
@@ -245,7 +245,7 @@ namespace UnityEngine {
     /// collider with no rigidbody or a kinematic one, and sends the contact and trigger messages.
     /// </summary>
     internal static void Simulate() {
-      List<Collider> all = Colliders(-1).ToList();
+      List<Collider> all = Colliders(-1);
       HashSet<(Collider, Collider)> nowTouching = new HashSet<(Collider, Collider)>(), nowInside = new HashSet<(Collider, Collider)>();
       foreach (Rigidbody body in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody>().ToList()) {
         Vector3 from = body.tracked ? body.lastPosition : body.transform.position;
@@ -301,8 +301,9 @@ namespace UnityEngine {
       }
       nowTouching.Add((c, hit));
       if (!touching.Contains((c, hit))) {
-        Engine.Notify(c.gameObject, "OnCollisionEnter", new Collision { gameObject = hit.gameObject, contacts = new[] { new ContactPoint { point = point - normal * c.Radius, normal = normal } } });
-        Engine.Notify(hit.gameObject, "OnCollisionEnter", new Collision { gameObject = c.gameObject, contacts = new[] { new ContactPoint { point = point - normal * c.Radius, normal = -normal } } });
+        Vector3 contact = point - normal * c.Radius;
+        Engine.Notify(c.gameObject, "OnCollisionEnter", new Collision { gameObject = hit.gameObject, contacts = new[] { new ContactPoint { point = contact, normal = normal } } });
+        Engine.Notify(hit.gameObject, "OnCollisionEnter", new Collision { gameObject = c.gameObject, contacts = new[] { new ContactPoint { point = contact, normal = -normal } } });
       }
     }
 
