@@ -96,7 +96,7 @@ namespace UnityEngine {
 
     static void Send(string message) {
       foreach (MonoBehaviour b in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList()) {
-        if (b.awoken && b.enabled && !b.destroyed) {
+        if (b.awoken && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) {
           if (!b.started) {
             b.started = true;
             if (Call(b, "Start") is IEnumerator routine) {
