@@ -225,15 +225,26 @@ namespace UnityEngine {
     /// The nearest hit; a collider that holds the origin is not hit.
     /// </summary>
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) {
-      hitInfo = new RaycastHit();
       direction = direction.normalized;
-      foreach (Collider c in Colliders(layerMask)) {
-        if (c.Cast(origin, direction, 0f, out float distance, out Vector3 normal) && distance <= maxDistance) {
-          maxDistance = distance;
-          hitInfo = new RaycastHit { point = origin + direction * distance, transform = c.transform };
+      Collider hit = Nearest(Colliders(layerMask), origin, direction, 0f, ref maxDistance, out Vector3 normal);
+      hitInfo = hit ? new RaycastHit { point = origin + direction * maxDistance, transform = hit.transform } : new RaycastHit();
+      return hit;
+    }
+
+    /// <summary>
+    /// The nearest collider, grown by inflate, that a ray meets within distance, which it then holds.
+    /// </summary>
+    static Collider Nearest(IEnumerable<Collider> colliders, Vector3 origin, Vector3 direction, float inflate, ref float distance, out Vector3 normal) {
+      Collider nearest = null;
+      normal = Vector3.zero;
+      foreach (Collider c in colliders) {
+        if (c.Cast(origin, direction, inflate, out float d, out Vector3 n) && d <= distance) {
+          distance = d;
+          nearest = c;
+          normal = n;
         }
       }
-      return hitInfo.transform != null;
+      return nearest;
     }
 
     static bool Meet(Collider a, Collider b) {
@@ -279,18 +290,10 @@ namespace UnityEngine {
     static void Sweep(Rigidbody body, Collider c, Vector3 from, IEnumerable<Collider> others, HashSet<(Collider, Collider)> nowTouching) {
       Vector3 offset = c.Center - body.transform.position, start = from + offset, path = c.Center - start;
       float length = path.magnitude, nearest = length;
-      Collider hit = null;
-      Vector3 normal = Vector3.zero;
       if (length < 1e-6f) {
         return;
       }
-      foreach (Collider o in others) {
-        if (o.Cast(start, path / length, c.Radius, out float distance, out Vector3 n) && distance <= nearest) {
-          nearest = distance;
-          hit = o;
-          normal = n;
-        }
-      }
+      Collider hit = Nearest(others, start, path / length, c.Radius, ref nearest, out Vector3 normal);
       if (hit == null) {
         return;
       }
