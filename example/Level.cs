@@ -58,18 +58,23 @@ public static class Level {
     return o.AddComponent<ColoredIntegerText>();
   }
 
-  static Damagable Target(string name, float x, float y, float z, Vector3 size, float armor, Effects effects) {
-    GameObject o = Make(name, null, x, y, z);
-    o.layer = 11;
-    Box(o, 0, size);
+  static Damagable Armor(GameObject o, float armor, Effects effects) {
     Damagable damagable = o.AddComponent<Damagable>();
     damagable.armor = armor;
-    damagable.effectOffset = new Vector3(0, size.y, 0);
     damagable.fofIndicatorType = effects.fof;
     damagable.damageEffectType = effects.damage;
     damagable.destructionEffectType = effects.explosion;
     damagable.activateOnDestruction = new GameObject[0];
     damagable.deactivateOnDestruction = new GameObject[0];
+    return damagable;
+  }
+
+  static Damagable Target(string name, float x, float y, float z, Vector3 size, float armor, Effects effects) {
+    GameObject o = Make(name, null, x, y, z);
+    o.layer = 11;
+    Box(o, 0, size);
+    Damagable damagable = Armor(o, armor, effects);
+    damagable.effectOffset = new Vector3(0, size.y, 0);
     return damagable;
   }
 
@@ -204,15 +209,9 @@ public static class Level {
     body.drag = 2;
     body.angularDrag = 2;
     Box(helicopter, 0, new Vector3(3, 2, 12));
-    Damagable damagable = helicopter.AddComponent<Damagable>();
-    damagable.armor = 100;
+    Damagable damagable = Armor(helicopter, 100, effects);
     damagable.autoDestroy = false;
     damagable.armorText = armorText;
-    damagable.fofIndicatorType = effects.fof;
-    damagable.damageEffectType = effects.damage;
-    damagable.destructionEffectType = effects.explosion;
-    damagable.activateOnDestruction = new GameObject[0];
-    damagable.deactivateOnDestruction = new GameObject[0];
     FakePhysics fakePhysics = helicopter.AddComponent<FakePhysics>();
     InputControl inputControl = helicopter.AddComponent<InputControl>();
     inputControl.self = body;
