@@ -108,6 +108,8 @@ public class CannonControl : MonoBehaviour {
 
     } else {
 
+      remainingArmingDelay = 0;
+
       if (armed) {
         armed = false;
         messageController.AddMessage("<color=#ffcc00>Weapons disarmed</color>", null).RemoveAfterSeconds(5f);
@@ -187,7 +189,7 @@ public class CannonControl : MonoBehaviour {
 
     Vector3 facing = pilotHead.localEulerAngles;
     // The head follows only half of the pitch.
-    pilotHead.localEulerAngles = new Vector3(facing.x * 0.5f, ClampAngle(facing.y), facing.z);
+    pilotHead.localEulerAngles = new Vector3(((facing.x > 180) ? facing.x - 360 : facing.x) * 0.5f, ClampAngle(facing.y), facing.z);
 
     pilotHead.rotation = Quaternion.Slerp(headRotation, pilotHead.rotation, 0.2f);
 

@@ -188,7 +188,7 @@ public class Damagable : MonoBehaviour {
 
 				foreach (Rigidbody part in GetComponentsInChildren<Rigidbody>()) {
 					part.isKinematic = false;
-					bodo.AddExplosionForce(damage * 10f, source, 30f, 2f);
+					part.AddExplosionForce(damage * 10f, source, 30f, 2f);
 				}
 
 				bodo.AddExplosionForce(damage*100f, source, 30f, 2f);

@@ -76,6 +76,7 @@ public class FakePhysics : MonoBehaviour {
 
   public void SetHelipad(Helipad newHelipad) {
     helipad = newHelipad;
+    helipadAge = 0;
   }
 
   public Helipad GetHelipad() {
