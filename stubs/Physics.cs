@@ -226,7 +226,7 @@ namespace UnityEngine {
     /// </summary>
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) {
       direction = direction.normalized;
-      Collider hit = Nearest(Colliders(layerMask), origin, direction, 0f, ref maxDistance, out Vector3 normal);
+      Collider hit = Nearest(Colliders(layerMask), origin, direction, 0f, ref maxDistance, out _);
       hitInfo = hit ? new RaycastHit { point = origin + direction * maxDistance, transform = hit.transform } : new RaycastHit();
       return hit;
     }
