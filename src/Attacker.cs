@@ -25,7 +25,7 @@ public class Attacker : MonoBehaviour {
   /// <summary>
   /// Only colliders on layer 9 are considered as targets.
   /// </summary>
-  private int layerMask = (1 << 9);
+  private int layerMask = (int)Layers.GoodEntityMask;
 
   void Start() {
 

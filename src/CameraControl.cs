@@ -29,8 +29,8 @@ public class CameraControl : MonoBehaviour {
   /// <summary>
   /// Candidate targets come from layer 11, while the cursor ray also hits layer 8.
   /// </summary>
-  private int layerMask = (1 << 11);
-  private int aimLayerMask = (1 << 11) | (1 << 8);
+  private int layerMask = (int)Layers.BadEntityMask;
+  private int aimLayerMask = (int)Layers.BadEntityMask | (int)Layers.SceneryMask;
 
   void Awake() {
     damagable = GetComponent<Damagable>();

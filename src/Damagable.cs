@@ -47,7 +47,7 @@ public class Damagable : MonoBehaviour {
 		}
 
 		// Units on layer 9 count as friends and are never scored on death.
-		if (gameObject.layer == 9) {
+		if (gameObject.layer == (int)Layers.GoodEntity) {
 			friend = true;
 		}
 

@@ -24,7 +24,7 @@ public class Damager : MonoBehaviour {
 
 			// Splash damage only comes from projectiles on layer 10 (GoodProjectile) and only
 			// reaches colliders on the BadEntity layer.
-			if (splashRadius > 0f && gameObject.layer == 10) {
+			if (splashRadius > 0f && gameObject.layer == (int)Layers.GoodProjectile) {
 				int layerMask =  (int)Layers.BadEntityMask;
 				Collider[] victims = Physics.OverlapSphere(transform.position, splashRadius, layerMask);
 				foreach (Collider victim in victims) {
@@ -50,10 +50,10 @@ public class Damager : MonoBehaviour {
 		if (d) {
 			// Layer pairs 10 to 11 and 12 to 9 mean projectiles only hurt the opposing side, so
 			// friendly fire deals no damage.
-			if (gameObject.layer == 10 && other.layer == 11) {
+			if (gameObject.layer == (int)Layers.GoodProjectile && other.layer == (int)Layers.BadEntity) {
 				d.Damage(damage, transform.position);
 			}
-			if (gameObject.layer == 12 && other.layer == 9) {
+			if (gameObject.layer == (int)Layers.BadProjectile && other.layer == (int)Layers.GoodEntity) {
 				d.Damage(damage, transform.position);
 			}
 		}
