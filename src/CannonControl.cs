@@ -121,7 +121,7 @@ public class CannonControl : MonoBehaviour {
 
   void FixedUpdate() {
 
-    bool nocan = false;
+    bool cannotFire = false;
 
     if (fakePhysics.GetHelipad() != null) {
 
@@ -167,7 +167,7 @@ public class CannonControl : MonoBehaviour {
     // When the clamp changes the yaw the target is out of reach, so the cursor shows that firing
     // is not possible.
     if (angles.y != limitedY) {
-      nocan = true;
+      cannotFire = true;
     }
 
     // Moves only 20 percent of the way toward the new aim each step, so the cannon swings instead
@@ -179,8 +179,8 @@ public class CannonControl : MonoBehaviour {
     if (fakePhysics.GetHelipad() == null) {
       // Euler x above 90 means upward pitch, which is replaced by minCannonPitch; since that field
       // is never assigned it is 0, a level barrel.
-      float dpitch = (deg.x > 90) ? minCannonPitch : deg.x;
-      cannon.eulerAngles = new Vector3(dpitch, deg.y, transform.eulerAngles.z);
+      float pitch = (deg.x > 90) ? minCannonPitch : deg.x;
+      cannon.eulerAngles = new Vector3(pitch, deg.y, transform.eulerAngles.z);
     }
 
     Quaternion headRotation = pilotHead.rotation;
@@ -193,9 +193,9 @@ public class CannonControl : MonoBehaviour {
 
     pilotHead.rotation = Quaternion.Slerp(headRotation, pilotHead.rotation, 0.2f);
 
-    nocan = nocan || !armed;
+    cannotFire = cannotFire || !armed;
 
-    Cursor.SetCursor(nocan ? noFireCursor : fireCursor, hotspot, CursorMode.Auto);
+    Cursor.SetCursor(cannotFire ? noFireCursor : fireCursor, hotspot, CursorMode.Auto);
 
     if (trigger) {
 

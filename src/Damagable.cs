@@ -157,14 +157,14 @@ public class Damagable : MonoBehaviour {
 
 			// The activate list is processed only when a destruction effect exists; the deactivate
 			// list always is.
-			foreach (GameObject mine in activateOnDestruction) {
-				mine.SetActive(true);
+			foreach (GameObject obj in activateOnDestruction) {
+				obj.SetActive(true);
       }
 
 		}
 
-		foreach (GameObject mine in deactivateOnDestruction) {
-			mine.SetActive(false);
+		foreach (GameObject obj in deactivateOnDestruction) {
+			obj.SetActive(false);
 		}
 
 		if (autoDestroy) {
@@ -175,23 +175,23 @@ public class Damagable : MonoBehaviour {
 
 			// Without auto-destroy the body stays as physics debris thrown away from the damage
 			// source.
-			NavMeshAgent mesu = GetComponent<NavMeshAgent>();
-			if (mesu) {
-				mesu.enabled = false;
+			NavMeshAgent navMeshAgent = GetComponent<NavMeshAgent>();
+			if (navMeshAgent) {
+				navMeshAgent.enabled = false;
 			}
 
-			Rigidbody bodo = GetComponent<Rigidbody>();
-			if (bodo) {
+			Rigidbody body = GetComponent<Rigidbody>();
+			if (body) {
 
-				bodo.isKinematic = false;
-				bodo.drag = 0f;
+				body.isKinematic = false;
+				body.drag = 0f;
 
 				foreach (Rigidbody part in GetComponentsInChildren<Rigidbody>()) {
 					part.isKinematic = false;
 					part.AddExplosionForce(damage * 10f, source, 30f, 2f);
 				}
 
-				bodo.AddExplosionForce(damage*100f, source, 30f, 2f);
+				body.AddExplosionForce(damage*100f, source, 30f, 2f);
 
 			}
 

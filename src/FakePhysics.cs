@@ -121,16 +121,16 @@ public class FakePhysics : MonoBehaviour {
       if (ShouldLand()) {
 
         Transform referencePoint = helipad.landingReference.transform;
-        Vector3 countermark = referencePoint.position;
+        Vector3 landingMark = referencePoint.position;
 
-        Vector3 cruiseMark = new Vector3(countermark.x, cruiseHeight, countermark.z);
+        Vector3 cruiseMark = new Vector3(landingMark.x, cruiseHeight, landingMark.z);
 
         float cruiseMagnitude = new Vector2(transform.position.x - cruiseMark.x, transform.position.z - cruiseMark.z).magnitude;
 
         Quaternion targetRotation = Quaternion.LookRotation(helipad.landingReference.forward);
 
-        float rotationgap = Quaternion.Angle(transform.rotation, targetRotation);
-        transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, Mathf.Clamp(rotationgap*0.05f, 0, 2.5f));
+        float rotationGap = Quaternion.Angle(transform.rotation, targetRotation);
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, Mathf.Clamp(rotationGap*0.05f, 0, 2.5f));
 
 
         Vector3 targetVector;
@@ -145,7 +145,7 @@ public class FakePhysics : MonoBehaviour {
 
         } else {
 
-          targetVector = countermark;
+          targetVector = landingMark;
 
         }
 
@@ -153,7 +153,7 @@ public class FakePhysics : MonoBehaviour {
 
         // Within 1.75 units above the pad, gravity takes over, horizontal speed is removed, and
         // the helicopter is eased over the reference point.
-        if ((targetVector == countermark) && (differenceVector.y < 1.75f)) {
+        if ((targetVector == landingMark) && (differenceVector.y < 1.75f)) {
 
           rb.useGravity = true;
 

@@ -47,14 +47,14 @@ public class FuelControl : MonoBehaviour {
 
       if (fuelAmount > 0) {
 
-        float not = fuelAmount;
+        float previousFuelAmount = fuelAmount;
 
         // Burns 100 over fuelSeconds at 50 steps per second; 120 seconds gives about 0.0167 per
         // step.
         fuelAmount -= (100 / fuelSeconds / 50);
 
         // The alarm starts only on the step that crosses the low level, so one coroutine runs.
-        if ((fuelAmount <= lowFuelLevel) && (not > lowFuelLevel)) {
+        if ((fuelAmount <= lowFuelLevel) && (previousFuelAmount > lowFuelLevel)) {
           StartCoroutine("LowFuelAlarm");
         }
 

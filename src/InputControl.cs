@@ -35,10 +35,10 @@ public class InputControl : MonoBehaviour {
       float yawInput = Input.GetAxis("Horizontal");
       float forwardInput = Input.GetAxis("Vertical");
 
-      // Positive vertical input halves the yaw torque, though the name says backward.
-      bool backward = (forwardInput) > 0.1f;
+      // Flying forward halves the yaw torque.
+      bool forward = forwardInput > 0.1f;
 
-      float limitation = backward ? 0.5f : 1f;
+      float limitation = forward ? 0.5f : 1f;
 
       self.AddTorque(Vector3.up * yawInput * yawForce * limitation);
       self.AddRelativeForce(Vector3.right * yawInput * strafeForce);

@@ -21,12 +21,12 @@ public class RotorAnimation : MonoBehaviour {
   void Update() {
 
     // Converts rpm to radians per second: 120 rpm is about 12.57.
-    float angVltPerSec = (rpm * 2 * Mathf.PI) / 60;
+    float radiansPerSecond = (rpm * 2 * Mathf.PI) / 60;
 
     if (damagable.alive) {
 
-      rotor.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.up * angVltPerSec, ForceMode.VelocityChange);
-      tailRotor.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.up * angVltPerSec * 1f, ForceMode.VelocityChange);
+      rotor.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.up * radiansPerSecond, ForceMode.VelocityChange);
+      tailRotor.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.up * radiansPerSecond * 1f, ForceMode.VelocityChange);
 
     } else if (wasAlive) {
 
