@@ -87,7 +87,6 @@ public class CameraControl : MonoBehaviour {
     Vector3 reference = cameraTarget.position;
 
     RaycastHit hit;
-    hit = new RaycastHit();
 
     Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 

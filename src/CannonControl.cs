@@ -141,9 +141,9 @@ public class CannonControl : MonoBehaviour {
     Vector3 euler = gunCameraPointer.localEulerAngles;
     gunCameraPointer.localEulerAngles = new Vector3(euler.x, ClampAngle(euler.y), euler.z);
 
-    gunCamera.transform.rotation = Quaternion.Lerp(gunCamera.transform.rotation, gunCameraPointer.transform.rotation, 0.1f);
+    gunCamera.transform.rotation = Quaternion.Lerp(gunCamera.transform.rotation, gunCameraPointer.rotation, 0.1f);
 
-    cameras.transform.rotation = gunCamera.transform.rotation;
+    cameras.rotation = gunCamera.transform.rotation;
     cameras.localEulerAngles = Vector3.up * cameras.localEulerAngles.y;
 
     if (cameraControl.gunningTargetEntity) {

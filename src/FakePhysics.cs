@@ -120,8 +120,7 @@ public class FakePhysics : MonoBehaviour {
 
       if (ShouldLand()) {
 
-        Transform referencePoint = helipad.landingReference.transform;
-        Vector3 landingMark = referencePoint.position;
+        Vector3 landingMark = helipad.landingReference.position;
 
         Vector3 cruiseMark = new Vector3(landingMark.x, cruiseHeight, landingMark.z);
 

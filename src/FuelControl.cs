@@ -58,7 +58,7 @@ public class FuelControl : MonoBehaviour {
           StartCoroutine("LowFuelAlarm");
         }
 
-      } else if (damagable.alive) {
+      } else {
 
         fuelAmount = 0f;
 

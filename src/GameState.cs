@@ -139,7 +139,7 @@ public class GameState : MonoBehaviour {
 		statusIndicator.text = "Mission Successful!";
 		if (createdInsurgents == 1) {
 			// When createdInsurgents is zero the notes text is left unchanged.
-			notesIndicator.text = string.Format("1 more person joined the insurgency today", createdInsurgents);
+			notesIndicator.text = "1 more person joined the insurgency today";
 		} else if (createdInsurgents > 1) {
 			notesIndicator.text = string.Format("{0} more people joined the insurgency today", createdInsurgents);
 		}
