@@ -28,10 +28,10 @@ public class Damager : MonoBehaviour {
 				int layerMask =  (int)Layers.BadEntityMask;
 				Collider[] victims = Physics.OverlapSphere(transform.position, splashRadius, layerMask);
 				foreach (Collider victim in victims) {
-					Damagable d = victim.gameObject.GetComponent<Damagable>();
+					Damagable damagable = victim.gameObject.GetComponent<Damagable>();
 					// Skipping dead targets keeps a corpse in the sphere from taking damage again.
-					if (d && d.alive) {
-						d.Damage(damage, transform.position);
+					if (damagable && damagable.alive) {
+						damagable.Damage(damage, transform.position);
 					}
 				}
 			}
@@ -46,15 +46,15 @@ public class Damager : MonoBehaviour {
 	}
 
 	void MaybeDamage(GameObject other) {
-		Damagable d = other.GetComponent<Damagable>();
-		if (d) {
+		Damagable damagable = other.GetComponent<Damagable>();
+		if (damagable) {
 			// Layer pairs 10 to 11 and 12 to 9 mean projectiles only hurt the opposing side, so
 			// friendly fire deals no damage.
 			if (gameObject.layer == (int)Layers.GoodProjectile && other.layer == (int)Layers.BadEntity) {
-				d.Damage(damage, transform.position);
+				damagable.Damage(damage, transform.position);
 			}
 			if (gameObject.layer == (int)Layers.BadProjectile && other.layer == (int)Layers.GoodEntity) {
-				d.Damage(damage, transform.position);
+				damagable.Damage(damage, transform.position);
 			}
 		}
 	}

@@ -42,8 +42,8 @@ public class GameState : MonoBehaviour {
 	public void KillInsurgent(GameObject obj) {
 		// Every killed object is expected to carry an Attacker, and unarmed victims count as
 		// collateral.
-		Attacker a = obj.GetComponent<Attacker>();
-		if (a.haveWeapon) {
+		Attacker attacker = obj.GetComponent<Attacker>();
+		if (attacker.haveWeapon) {
 			killedInsurgents += 1;
 			// Floor(Random.value * 2.5) gives 0, 1 or 2 new insurgents for each armed kill.
 			createdInsurgents += (int)Mathf.Floor(Random.value * 2.5f);

@@ -5,13 +5,13 @@ public class Helipad : MonoBehaviour {
 	public Transform landingReference;
 
 	void OnTriggerEnter(Collider other) {
-		// Any collider entering must have a FakePhysics parent, since fp is used without a check.
-		FakePhysics fp = other.GetComponentInParent<FakePhysics>();
-		fp.SetHelipad(this);
+		// Any collider entering must have a FakePhysics parent, as it is used without a check.
+		FakePhysics fakePhysics = other.GetComponentInParent<FakePhysics>();
+		fakePhysics.SetHelipad(this);
 	}
 
 	void OnTriggerExit(Collider other) {
-		FakePhysics fp = other.GetComponentInParent<FakePhysics>();
-		fp.SetHelipad(null);
+		FakePhysics fakePhysics = other.GetComponentInParent<FakePhysics>();
+		fakePhysics.SetHelipad(null);
 	}
 }

@@ -29,8 +29,8 @@ public class Weapon : MonoBehaviour {
 			ammunitionAmount--;
 			GameObject effect = (GameObject)Instantiate(dischargeEffectType, muzzle.position, muzzle.rotation);
 			effect.GetComponent<AudioSource>().pitch = Random.Range(0.95f, 1.05f);
-			GameObject pr = (GameObject)Instantiate(projectileType, muzzle.position, muzzle.rotation);
-			pr.GetComponent<Rigidbody>().AddForce(muzzle.forward * projectileForce);
+			GameObject projectile = (GameObject)Instantiate(projectileType, muzzle.position, muzzle.rotation);
+			projectile.GetComponent<Rigidbody>().AddForce(muzzle.forward * projectileForce);
 		} else {
 			GameObject effect = (GameObject)Instantiate(clickEffectType, muzzle.position, muzzle.rotation);
 			effect.GetComponent<AudioSource>().pitch = Random.Range(0.95f, 1.05f);
